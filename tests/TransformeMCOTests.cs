@@ -129,8 +129,9 @@ namespace TransposeMCO.Tests
                 sLigneRSS("111", "RUM0002"), sLigneRSS("111", "RUM0002"), sDeja113, sLigneRSS("111", "RUM0002"));
             Assert.Equal(new[] { 8, 6, 1, 1 }, tCompteurs);
             // The rejected short line still uses up number 3.
-            Assert.Equal(new[] { "1", "2", "4", "1", "2", "1" }, new[] { 0, 1, 2, 3, 4, 6 }.Select(i => tSortie[i].Substring(67, 10).Trim()));
-            Assert.Equal(sDeja113, tSortie[5]);
+            string[] tLignesOut = tSortie;
+            Assert.Equal(new[] { "1", "2", "4", "1", "2", "1" }, new[] { 0, 1, 2, 3, 4, 6 }.Select(i => tLignesOut[i].Substring(67, 10).Trim()));
+            Assert.Equal(sDeja113, tLignesOut[5]);
             Assert.Equal(new[] { "Ligne n°3 : erreur de format [" + sCourte + "]" }, tJournal);
         }
 
