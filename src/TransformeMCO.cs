@@ -89,12 +89,12 @@ namespace TransposeMCO
             string sLigneIn = "";
             string sRum = "";
             string sLigneOut = "";
-            System.IO.StreamReader oIn = new System.IO.StreamReader(sFichierIn, System.Text.Encoding.Default);
-            System.IO.StreamWriter oOut = new System.IO.StreamWriter(sFichierOut, false, System.Text.Encoding.Default);
-            System.IO.StreamWriter oLog = new System.IO.StreamWriter(sFichierLog, false, System.Text.Encoding.Default);
-            try
+            using System.IO.StreamReader oIn = new System.IO.StreamReader(sFichierIn, System.Text.Encoding.Default);
+            using System.IO.StreamWriter oOut = new System.IO.StreamWriter(sFichierOut, false, System.Text.Encoding.Default);
+            using System.IO.StreamWriter oLog = new System.IO.StreamWriter(sFichierLog, false, System.Text.Encoding.Default);
+            while ((sLigneIn = oIn.ReadLine()) != null)
             {
-                while ((sLigneIn = oIn.ReadLine()) != null)
+                try
                 {
                     iNbLues++;
                     if (sLigneIn.Length == 0)
@@ -150,11 +150,11 @@ namespace TransposeMCO
                         }
                     }
                 }
-            }
-            catch (Exception)
-            {
-                oLog.WriteLine("Ligne n°" + iNbLues.ToString() + " : erreur de format [" + sLigneIn + "]");
-                iNbKO++;
+                catch (Exception)
+                {
+                    oLog.WriteLine("Ligne n°" + iNbLues.ToString() + " : erreur de format [" + sLigneIn + "]");
+                    iNbKO++;
+                }
             }
             oIn.Close();
             oOut.Close();
@@ -175,14 +175,14 @@ namespace TransposeMCO
             iNbIgnorees = 0;
             System.Text.StringBuilder sbRSFACE;
             string sLigne = "";
-            System.IO.StreamReader oIn = new System.IO.StreamReader(sFichier, System.Text.Encoding.Default);
-            System.IO.StreamWriter oOut = new System.IO.StreamWriter(sFichierOut, false, System.Text.Encoding.Default);
-            System.IO.StreamWriter oLog = new System.IO.StreamWriter(sFichierLog, false, System.Text.Encoding.Default);
+            using System.IO.StreamReader oIn = new System.IO.StreamReader(sFichier, System.Text.Encoding.Default);
+            using System.IO.StreamWriter oOut = new System.IO.StreamWriter(sFichierOut, false, System.Text.Encoding.Default);
+            using System.IO.StreamWriter oLog = new System.IO.StreamWriter(sFichierLog, false, System.Text.Encoding.Default);
             string sNumRSF = "";
             bool bTraiteCe = true;
-            try
+            while ((sLigne = oIn.ReadLine()) != null)
             {
-                while ((sLigne = oIn.ReadLine()) != null)
+                try
                 {
                     iNbLues++;
                     if (sLigne.Length == 0)
@@ -237,7 +237,7 @@ namespace TransposeMCO
                         // Each of these numeric fields gains one leading space, so for example a
                         // 2-character value becomes 3 characters. The last field keeps its width
                         // of 7. The input must be at least 100 characters long, otherwise the
-                        // outer catch ends the file.
+                        // line is logged and counted as rejected.
                         sbRSFACE.Append(sLigne.Substring(52, 2).PadLeft(3, ' '));
                         sbRSFACE.Append(sLigne.Substring(54, 15));
                         sbRSFACE.Append(sLigne.Substring(69, 7).PadLeft(8, ' '));
@@ -267,11 +267,11 @@ namespace TransposeMCO
                         oLog.WriteLine("Ligne n°" + iNbLues.ToString() + " : format non pris en compte [" + sLigne + "]");
                     }
                 }
-            }
-            catch (Exception)
-            {
-                iNbKO++;
-                oLog.WriteLine("Ligne n°" + iNbLues.ToString() + " : transposition impossible [" + sLigne + "]");
+                catch (Exception)
+                {
+                    iNbKO++;
+                    oLog.WriteLine("Ligne n°" + iNbLues.ToString() + " : transposition impossible [" + sLigne + "]");
+                }
             }
             oOut.Close();
             oIn.Close();
@@ -292,14 +292,14 @@ namespace TransposeMCO
             iNbIgnorees = 0;
             System.Text.StringBuilder sbRSF;
             string sLigne = "";
-            System.IO.StreamReader oIn = new System.IO.StreamReader(sFichier, System.Text.Encoding.Default);
-            System.IO.StreamWriter oOut = new System.IO.StreamWriter(sFichierOut, false, System.Text.Encoding.Default);
-            System.IO.StreamWriter oLog = new System.IO.StreamWriter(sFichierLog, false, System.Text.Encoding.Default);
+            using System.IO.StreamReader oIn = new System.IO.StreamReader(sFichier, System.Text.Encoding.Default);
+            using System.IO.StreamWriter oOut = new System.IO.StreamWriter(sFichierOut, false, System.Text.Encoding.Default);
+            using System.IO.StreamWriter oLog = new System.IO.StreamWriter(sFichierLog, false, System.Text.Encoding.Default);
             string sNumRSF = "";
             bool bTraiteCe = true;
-            try
+            while ((sLigne = oIn.ReadLine()) != null)
             {
-                while ((sLigne = oIn.ReadLine()) != null)
+                try
                 {
                     iNbLues++;
                     if (sLigne.Length == 0)
@@ -514,11 +514,11 @@ namespace TransposeMCO
                         oLog.WriteLine("Ligne n°" + iNbLues.ToString() + " : format non pris en compte [" + sLigne + "]");
                     }
                 }
-            }
-            catch (Exception)
-            {
-                iNbKO++;
-                oLog.WriteLine("Ligne n°" + iNbLues.ToString() + " : transposition impossible [" + sLigne + "]");
+                catch (Exception)
+                {
+                    iNbKO++;
+                    oLog.WriteLine("Ligne n°" + iNbLues.ToString() + " : transposition impossible [" + sLigne + "]");
+                }
             }
             oOut.Close();
             oIn.Close();
@@ -540,9 +540,9 @@ namespace TransposeMCO
             iNbIgnorees = 0;
             System.Text.StringBuilder sbFichcomp;
             string sLigne = "";
-            System.IO.StreamReader oIn = new System.IO.StreamReader(sFichier, System.Text.Encoding.Default);
-            System.IO.StreamWriter oOut = new System.IO.StreamWriter(sFichierOut, false, System.Text.Encoding.Default);
-            System.IO.StreamWriter oLog = new System.IO.StreamWriter(sFichierLog, false, System.Text.Encoding.Default);
+            using System.IO.StreamReader oIn = new System.IO.StreamReader(sFichier, System.Text.Encoding.Default);
+            using System.IO.StreamWriter oOut = new System.IO.StreamWriter(sFichierOut, false, System.Text.Encoding.Default);
+            using System.IO.StreamWriter oLog = new System.IO.StreamWriter(sFichierLog, false, System.Text.Encoding.Default);
             try
             {
                 while ((sLigne = oIn.ReadLine()) != null)

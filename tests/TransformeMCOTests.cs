@@ -240,10 +240,11 @@ namespace TransposeMCO.Tests
         [InlineData("RSS", "12345", "erreur de format")]
         [InlineData("RSFACE", "C0000000001", "transposition impossible")]
         [InlineData("RSF", "H0000000001", "transposition impossible")]
-        public void LigneTropCourtePourSonType_TermineLeFichier(string sGenre, string sLigneCourte, string sMessage)
+        public void LigneTropCourtePourSonType_VaAuJournalEtLaSuiteEstConvertie(string sGenre, string sLigneCourte, string sMessage)
         {
-            Assert.Equal(new[] { 1, 0, 1, 0 }, tTranspose(oTranspose(sGenre), sLigneCourte, ""));
-            Assert.Empty(tSortie);
+            string sLigneSuivante = sGenre == "RSS" ? sLigneRSS("111", "0001234") : sLigne(sLigneCourte[0], R('1', 67));
+            Assert.Equal(new[] { 3, 1, 1, 1 }, tTranspose(oTranspose(sGenre), sLigneCourte, sLigneSuivante, ""));
+            Assert.Single(tSortie);
             Assert.Equal(new[] { "Ligne n°1 : " + sMessage + " [" + sLigneCourte + "]" }, tJournal);
         }
     }
