@@ -502,8 +502,7 @@ namespace TransposeMCO
                         sbRSF.Append(sLigne.Substring(17, 13));
                         sbRSF.Append("XY");
                         sbRSF.Append(sLigne.Substring(30, 3));
-                        // Calling PadLeft a second time with the same width has no further effect.
-                        sbRSF.Append(sNumRSF.PadLeft(9, ' ').PadLeft(9,' '));
+                        sbRSF.Append(sNumRSF.PadLeft(9, ' '));
                         sbRSF.Append(sLigne.Substring(33, 31));
                         oOut.WriteLine(sbRSF);
                         iNbOK++;
